@@ -71,9 +71,9 @@ public class ClassInfo : Element
     public Func<string?> Submit { get; }
 
     /// <summary>
-    /// The Uri that the last executed method returned.
+    /// The Uri that the last executed method returned, until the editor has followed it.
     /// </summary>
-    public Uri? RedirectTo { get; internal set; }
+    public Uri? RedirectTo { get; set; }
 
     public IEnumerable<Element> Elements =>
         properties.Select(Element).Concat(methods.Select(m => Keep(m, null, () => new MethodUISupport(this, m)))).OfType<Element>().ToList();

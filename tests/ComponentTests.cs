@@ -99,8 +99,12 @@ public class ComponentTests : BunitContext
         Assert.Contains("broken", cut.Find(".alert-danger").TextContent);
         Click(cut, "List");
         Assert.Equal("Rex", cut.Find("td").TextContent);
+        var navigation = Services.GetRequiredService<NavigationManager>();
         Click(cut, "Go");
-        Assert.Equal("http://localhost/done", Services.GetRequiredService<NavigationManager>().Uri);
+        Assert.Equal("http://localhost/done", navigation.Uri);
+        navigation.NavigateTo("http://localhost/back");
+        cut.Render();
+        Assert.Equal("http://localhost/back", navigation.Uri);
     }
 
     [Fact]
