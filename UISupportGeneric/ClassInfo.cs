@@ -76,9 +76,9 @@ public class ClassInfo : Element
     public Uri? RedirectTo { get; set; }
 
     public IEnumerable<Element> Elements =>
-        properties.Select(Element).Concat(methods.Select(m => Keep(m, null, () => new MethodUISupport(this, m)))).OfType<Element>().ToList();
+        properties.Select(PropertyElement).Concat(methods.Select(m => Keep(m, null, () => new MethodUISupport(this, m)))).OfType<Element>().ToList();
 
-    private Element? Element(PropertyInfo p)
+    private Element? PropertyElement(PropertyInfo p)
     {
         if (Util.IsPrimitive(p.PropertyType) || p.PropertyType == typeof(byte[]))
             return Keep(p, null, () => new PropertyUISupport(Target, p, InterfaceType.HasFlag(InterfaceType.AllowEdit)));
@@ -98,7 +98,7 @@ public class ClassInfo : Element
     public void SetQueryString(string key, string value)
     {
         var p = properties.FirstOrDefault(p => string.Equals(p.Name, key, StringComparison.OrdinalIgnoreCase));
-        if (p != null && Element(p) is PropertyUISupport { IsReadOnly: false } member && applied.Add(p.Name + "=" + value))
+        if (p != null && PropertyElement(p) is PropertyUISupport { IsReadOnly: false } member && applied.Add(p.Name + "=" + value))
             member.LiteralValue = value;
     }
 }
