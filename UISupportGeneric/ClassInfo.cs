@@ -34,14 +34,15 @@ public class ClassInfo : Element
         if (property != null)
             Describe(property, property.Name);
         properties = interfaceType.HasFlag(InterfaceType.OperatorsOnly) ? []
-            : type.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.GetIndexParameters().Length == 0).ToArray();
+            : Util.Properties(type);
         methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
             .Where(m => !m.IsSpecialName && m.GetParameters().All(p => Util.IsPrimitive(p.ParameterType))).ToArray();
         Submit = () =>
         {
             var results = new List<ValidationResult>();
-            if (!Validator.TryValidateObject(target, new ValidationContext(target), results, true))
-                return string.Join("\n", results.Select(r => r.ErrorMessage));
+            Validator.TryValidateObject(target, new ValidationContext(target), results, true);
+            if (results.Count > 0)
+                return Util.Messages(results);
             saveAction?.Invoke(target);
             return null;
         };

@@ -174,7 +174,7 @@ public class PropertyUISupport(object owner, PropertyInfo property, bool allowEd
     {
         var results = new List<ValidationResult>();
         Validator.TryValidateProperty(Value, new ValidationContext(owner) { MemberName = property.Name }, results);
-        return results.Count == 0 ? null : string.Join("\n", results.Select(r => r.ErrorMessage));
+        return results.Count == 0 ? null : Util.Messages(results);
     }
 }
 

@@ -72,7 +72,7 @@ public class TableUISupport : Element
         this.select = select;
         var type = Util.ItemType(collectionType);
         primitive = Util.IsPrimitive(type) || type == typeof(object);
-        columns = type.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.GetIndexParameters().Length == 0).ToArray();
+        columns = Util.Properties(type);
     }
 
     public bool IsSelector => select != null;

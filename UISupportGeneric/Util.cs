@@ -44,6 +44,18 @@ public static class Util
     internal static string Label(ICustomAttributeProvider p, string name) =>
         Attr<System.ComponentModel.DisplayNameAttribute>(p)?.DisplayName ?? name;
 
+    /// <summary>
+    /// The public instance properties of a type, without indexers.
+    /// </summary>
+    internal static PropertyInfo[] Properties(Type type) =>
+        type.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.GetIndexParameters().Length == 0).ToArray();
+
+    /// <summary>
+    /// DataAnnotations messages joined one a line.
+    /// </summary>
+    internal static string Messages(IEnumerable<System.ComponentModel.DataAnnotations.ValidationResult> results) =>
+        string.Join("\n", results.Select(r => r.ErrorMessage));
+
     internal static string? Text(object? value) => Convert.ToString(value, CultureInfo.InvariantCulture);
 
     /// <summary>
