@@ -19,8 +19,7 @@ namespace UISupportBlazor.Components.Pages
         protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
         {
             __builder.OpenComponent<global::UISupportBlazor.Nav>(0);
-            // Id comes from the route; TypeCheck asserts it is a string at compile time.
-            __builder.AddComponentParameter(1, "Id", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.Id));
+            __builder.AddComponentParameter(1, "Id", Id);
             __builder.CloseComponent();
         }
 
