@@ -29,7 +29,7 @@ public class ObjectMember : ComponentBase,IDisposable
             // Read-only members show the description as a tooltip; editable ones show it as text
             // below instead.
             __builder.OpenComponent<Tooltip>(6);
-            __builder.AddComponentParameter(7, "Text", (string?) EditableMember.Description);
+            __builder.AddComponentParameter(7, "Text", EditableMember.Description);
             __builder.CloseComponent();
         }
         if (EditableMember.SettableValues != null)
@@ -85,15 +85,15 @@ public class ObjectMember : ComponentBase,IDisposable
                 {
                     // Invariant culture keeps the decimal point a dot, as HTML min, max and step
                     // require; "1,5" would be ignored.
-                    attributes.Add("min", ((double)EditableMember.Min.Value).ToString(CultureInfo.InvariantCulture));                    
+                    attributes.Add("min", EditableMember.Min.Value.ToString(CultureInfo.InvariantCulture));
                 }
                 if (EditableMember.Max != null)
                 {
-                    attributes.Add("max", ((double)EditableMember.Max.Value).ToString(CultureInfo.InvariantCulture));                    
+                    attributes.Add("max", EditableMember.Max.Value.ToString(CultureInfo.InvariantCulture));
                 }
                 if (EditableMember.Step != null )
                 {
-                    attributes.Add("step", ((double)EditableMember.Step.Value).ToString(CultureInfo.InvariantCulture));                    
+                    attributes.Add("step", EditableMember.Step.Value.ToString(CultureInfo.InvariantCulture));
                 }
                 __builder.OpenElement(24, "input");
                 __builder.AddAttribute(25, "id", EditableMember.Id);
