@@ -8,7 +8,7 @@ namespace UISupportBlazor
     public partial class ObjectArray : ComponentBase
     {
         /// <summary>
-        /// An action specifying what to do in case of a change to the method (typically, to refres the owning container)
+        /// An action specifying what to do in case of a change to the method (typically, to refresh the owning container)
         /// </summary>
         [Parameter, EditorRequired]
         public Action RefreshContainer { get; set; }

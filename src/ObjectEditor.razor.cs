@@ -39,7 +39,7 @@ namespace UISupportBlazor
         [Parameter] public InterfaceType InterfaceType { get; set; } = InterfaceType.AllowEdit;
 
         /// <summary>
-        /// An action specifying what to do in case of a change to the method (typically, to refres the owning container)
+        /// An action specifying what to do in case of a change to the method (typically, to refresh the owning container)
         /// </summary>
         [Parameter, EditorRequired]
         public Action RefreshContainer { get; set; } = null!;
